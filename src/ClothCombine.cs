@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using EvroVio;
 using UnityEngine;
 
 public class ClothCombine : CharacterCombine
@@ -31,6 +32,13 @@ public class ClothCombine : CharacterCombine
         targetPartsRes.Clear();
         for (int i = 0; i < clo.Length; ++i)
         {
+            GameObject part = SResources.Load<GameObject>(clo[i].ToString(), LoadType.Assets);
+            if (part != null)
+            {
+                GameObject go = Instantiate(part);
+                go.transform.SetParent(target.transform);
+                targetPartsRes.Add(go);
+            }
         }
         skins.Clear();
         for (int i = 0; i < targetPartsRes.Count; ++i)
@@ -54,6 +62,7 @@ public class ClothCombine : CharacterCombine
         gameObject.SetActive(false);
         foreach (var i in targetPartsRes)
         {
+            Destroy(i);
         }
         targetPartsRes.Clear();
         gameObject.SetActive(true);

@@ -123,6 +123,8 @@ public class SDKHandler : MonoBehaviour
         emojiQueue.Clear();
         gameStart = true;
         gameRestart = false;
+        gameInfo = JsonUtility.FromJson<GameInfo>(sdk.GetGameInfo());
+        netState = sdk.InitNetState();
     }
 
     public void EndGame(string arg = "")
@@ -319,6 +321,7 @@ public class SDKHandler : MonoBehaviour
 
     public void UploadSingleInfo(SingleInfo info)
     {
+        singleInfo = info;
         Debug.Log(JsonUtility.ToJson(info));
         sdk.UploadSingleInfo(gameInfo.gameId, JsonUtility.ToJson(info));
     }
@@ -604,6 +607,7 @@ public class SDKHandler : MonoBehaviour
     {
         AdsBackInfo backInfo = JsonUtility.FromJson<AdsBackInfo>(info);
         Debug.Log(backInfo.senceName + "," + backInfo.adsType);
+        AdsManager.Instance.AdsCallback(backInfo.senceName, true, backInfo.adsType);
         if (AdsPlaySucCallback != null)
         {
             AdsPlaySucCallback.Invoke(backInfo.senceName);
@@ -614,6 +618,7 @@ public class SDKHandler : MonoBehaviour
     {
         AdsBackInfo backInfo = JsonUtility.FromJson<AdsBackInfo>(info);
         Debug.Log(backInfo.senceName + "," + backInfo.adsType);
+        AdsManager.Instance.AdsCallback(backInfo.senceName, false, backInfo.adsType);
         if (AdsPlayFailCallback != null)
         {
             AdsPlayFailCallback.Invoke(backInfo.senceName);
@@ -623,6 +628,7 @@ public class SDKHandler : MonoBehaviour
     public void IOSAdsDone(string info)
     {
         var infos = info.Split('|');
+        AdsManager.Instance.AdsCallback(infos[0], infos.Length == 2 && infos[1] == "1", string.Empty);
         if(infos.Length == 2 && infos[1] == "1")
         {
             if(AdsPlaySucCallback != null)

@@ -16,7 +16,7 @@ namespace EvroVio
         /// </summary>
         public static Action DownLoadFinish;
 
-        private string _resUrl = "http://203.0.113.10:8080/res/" + SPathTools.GetPlatformFolderName(Application.platform);
+        private string _resUrl = (Environment.GetEnvironmentVariable("RES_URL") ?? "http://203.0.113.10:8080/res/") + SPathTools.GetPlatformFolderName(Application.platform);
 
         protected override void Awake()
         {

@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Plays the host for one test: fresh engine, its own data and persistent folders.</summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string Data = Directory.CreateTempSubdirectory("shell-data").FullName;
+
+    protected EngineTest()
+    {
+        Host.Reset();
+        Host.DataPath = Data;
+        Host.PersistentDataPath = Path.Combine(Data, "persistent");
+        Host.Scenes["game"] = () => new GameObject("GameStart").AddComponent<GameStart>();
+        Host.Scenes["empty"] = () => { };
+    }
+
+    /// <summary>The repository's src/ folder, which ships Resources.</summary>
+    protected static string Src
+    {
+        get
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "src", "Assembly-CSharp.csproj"))) dir = dir.Parent;
+            return Path.Combine(dir.FullName, "src");
+        }
+    }
+
+    protected string LuaDir
+    {
+        get { return Directory.CreateDirectory(Path.Combine(Data, "StreamingAssets", "Linux")).FullName; }
+    }
+
+    protected static void StartGame()
+    {
+        SceneManager.LoadScene("game");
+        Frames(1);
+    }
+
+    protected static void Frames(int n, float dt = 1 / 60f)
+    {
+        for (int i = 0; i < n; i++) Host.Frame(dt);
+    }
+
+    /// <summary>Runs frames until the condition holds, giving worker threads (downloads) real time.</summary>
+    protected static bool Until(Func<bool> condition, int maxFrames = 500)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+        {
+            Host.Frame(1 / 60f);
+            Thread.Sleep(5);
+        }
+        return condition();
+    }
+
+    protected static bool Called(string method, params object[] args)
+    {
+        return Host.AndroidCalls.Any(c => c.Method == method && (args.Length == 0 || c.Args.SequenceEqual(args)));
+    }
+
+    public virtual void Dispose()
+    {
+        Host.Reset();
+        Directory.Delete(Data, true);
+    }
+}
