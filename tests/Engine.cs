@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -60,8 +61,18 @@ public abstract class EngineTest : IDisposable
         return Host.AndroidCalls.Any(c => c.Method == method && (args.Length == 0 || c.Args.SequenceEqual(args)));
     }
 
+    /// <summary>Puts the Android bridge behind SDKHandler, so the calls it makes are recorded.</summary>
+    protected static void UseAndroid()
+    {
+        typeof(SDKHandler).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SDKHandler.Instance, new PlatformSDK());
+    }
+
     public virtual void Dispose()
     {
+        foreach (var f in typeof(SDKHandler).GetFields(BindingFlags.Public | BindingFlags.Static).Concat(typeof(PlatformNet).GetFields()))
+        {
+            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+        }
         Host.Reset();
         Directory.Delete(Data, true);
     }
