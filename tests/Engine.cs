@@ -11,6 +11,8 @@ public abstract class EngineTest : IDisposable
 
     protected EngineTest()
     {
+        // Made first, so that its constructor's logging switch-off is behind every test.
+        _ = MimeZa.SDKManager.Instance;
         Host.Reset();
         Host.DataPath = Data;
         Host.PersistentDataPath = Path.Combine(Data, "persistent");

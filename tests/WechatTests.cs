@@ -1,0 +1,62 @@
+using System.Reflection;
+using MimeZa;
+using UnityEngine;
+
+public class WechatTests : EngineTest
+{
+    private readonly FieldInfo backEnd = typeof(SDKManager).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance);
+    private readonly object editorSdk;
+
+    public WechatTests()
+    {
+        editorSdk = backEnd.GetValue(SDKManager.Instance);
+        backEnd.SetValue(SDKManager.Instance, new AndroidSDK());
+        Host.AndroidAnswers["isShowWXApplet"] = true;
+        StartGame();
+    }
+
+    public override void Dispose()
+    {
+        backEnd.SetValue(SDKManager.Instance, editorSdk);
+        base.Dispose();
+    }
+
+    [Fact]
+    public void IconIsOfferedOnceADayAndTheRewardPaysOnResume()
+    {
+        File.WriteAllBytes(Path.Combine(Data, "a.png"), new byte[] { 4, 2 });
+        using var server = new StaticServer(Data);
+        string json = "{\"code\":0,\"codemsg\":\"ok\",\"data\":[{\"app_id\":\"wxa\",\"icon\":\"" + server.Url + "a.png\",\"user_name\":\"gh_a\"},"
+            + "{\"app_id\":\"wxb\",\"icon\":\"" + server.Url + "b.png\",\"user_name\":\"gh_b\"}]}";
+        GameObject.Find("GameStart").SendMessage("WeChatInitData", json);
+        var wechat = MonoSingleton<WechatAdsManager>.Instance;
+        Assert.True(Until(() => wechat.GetAdsTexture() != null));
+        Frames(20);
+        Assert.Equal(new byte[] { 4, 2 }, wechat.GetAdsTexture().EncodeToPNG());
+
+        int rewards = 0;
+        wechat.GoWechatApp(() => rewards++);
+        Assert.True(Called("jumpwxApplet", "wxa", "gh_a"));
+        Assert.Equal(DateTime.Now.ToShortDateString(), PlayerPrefs.GetString("wxa"));
+        Assert.Equal(0, rewards);
+        Host.Pause(true);
+        Host.Pause(false);
+        Host.Pause(true);
+        Host.Pause(false);
+        Assert.Equal(1, rewards);
+        Assert.Null(wechat.GetAdsTexture());
+
+        GameObject.Find("GameStart").SendMessage("WeChatInitData", json);
+        Until(() => false, 40);
+        Assert.Null(wechat.GetAdsTexture());
+    }
+
+    [Fact]
+    public void WithoutInitDataNothingIsOffered()
+    {
+        var wechat = MonoSingleton<WechatAdsManager>.Instance;
+        Assert.Null(wechat.GetAdsTexture());
+        wechat.gameObject.SendMessage("GoWechatApp", null);
+        Assert.False(Called("jumpwxApplet"));
+    }
+}
