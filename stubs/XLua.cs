@@ -12,10 +12,11 @@ namespace XLua
         // CS.A.B resolves lazily: a name that is a type of a loaded assembly becomes that type,
         // anything else a namespace table one level deeper.
         private const string CsTable = @"
+local assemblyOf = __cs_assembly
 local function namespace(path)
   return setmetatable({}, {__index = function(t, k)
     local full = path and (path .. '.' .. k) or k
-    local assembly = __cs_assembly(full)
+    local assembly = assemblyOf(full)
     local v
     if assembly then
       luanet.load_assembly(assembly)
@@ -45,17 +46,17 @@ __cs_assembly = nil";
 
         public object[] DoString(string chunk, string chunkName = "chunk", LuaTable env = null)
         {
-            return Wrap(lua.DoString(chunk, chunkName));
+            return Wrap(lua, lua.DoString(chunk, chunkName));
         }
 
         public LuaTable NewTable()
         {
-            return new LuaTable((NLua.LuaTable)lua.DoString("return {}")[0]);
+            return (LuaTable)Wrap(lua, lua.DoString("return {}")[0]);
         }
 
         public LuaTable Global
         {
-            get { return new LuaTable(lua.GetTable("_G")); }
+            get { return (LuaTable)Wrap(lua, lua.GetTable("_G")); }
         }
 
         public void Dispose()
@@ -63,48 +64,45 @@ __cs_assembly = nil";
             lua.Dispose();
         }
 
-        internal static object Wrap(object value)
+        /// <summary>NLua's tables and functions as xLua's, each holding its own registry reference.</summary>
+        internal static object Wrap(NLua.Lua lua, object value)
         {
-            if (value is NLua.LuaTable t) return new LuaTable(t);
-            if (value is NLua.LuaFunction f) return new LuaFunction(f);
-            return value;
+            if (value is LuaTable || value is LuaFunction || !(value is NLua.LuaBase)) return value;
+            lua.Push(value);
+            int reference = lua.State.Ref(KeraLua.LuaRegistry.Index);
+            if (value is NLua.LuaTable) return new LuaTable(reference, lua);
+            return new LuaFunction(reference, lua);
         }
 
-        internal static object[] Wrap(object[] values)
+        internal static object[] Wrap(NLua.Lua lua, object[] values)
         {
-            return (values ?? new object[0]).Select(Wrap).ToArray();
-        }
-
-        internal static object Unwrap(object value)
-        {
-            if (value is LuaTable t) return t.table;
-            if (value is LuaFunction f) return f.function;
-            return value;
+            return (values ?? new object[0]).Select(v => Wrap(lua, v)).ToArray();
         }
     }
 
-    public class LuaTable
+    /// <summary>A Lua table; handed back to Lua it is the table itself.</summary>
+    public class LuaTable : NLua.LuaTable
     {
-        internal readonly NLua.LuaTable table;
+        private readonly NLua.Lua lua;
 
-        internal LuaTable(NLua.LuaTable table)
+        internal LuaTable(int reference, NLua.Lua lua) : base(reference, lua)
         {
-            this.table = table;
+            this.lua = lua;
         }
 
         public void Get<TKey, TValue>(TKey key, out TValue value)
         {
-            value = Cast<TValue>(LuaEnv.Wrap(table[key]));
+            value = Cast<TValue>(LuaEnv.Wrap(lua, this[key]));
         }
 
         public TValue Get<TValue>(string key)
         {
-            return Cast<TValue>(LuaEnv.Wrap(table[key]));
+            return Cast<TValue>(LuaEnv.Wrap(lua, this[key]));
         }
 
         public void Set<TKey, TValue>(TKey key, TValue value)
         {
-            table[key] = LuaEnv.Unwrap(value);
+            this[key] = value;
         }
 
         private static T Cast<T>(object value)
@@ -115,18 +113,18 @@ __cs_assembly = nil";
         }
     }
 
-    public class LuaFunction
+    public class LuaFunction : NLua.LuaFunction
     {
-        internal readonly NLua.LuaFunction function;
+        private readonly NLua.Lua lua;
 
-        internal LuaFunction(NLua.LuaFunction function)
+        internal LuaFunction(int reference, NLua.Lua lua) : base(reference, lua)
         {
-            this.function = function;
+            this.lua = lua;
         }
 
-        public object[] Call(params object[] args)
+        public new object[] Call(params object[] args)
         {
-            return LuaEnv.Wrap(function.Call((args ?? new object[0]).Select(LuaEnv.Unwrap).ToArray()));
+            return LuaEnv.Wrap(lua, base.Call(args ?? new object[0]));
         }
     }
 }

@@ -63,6 +63,12 @@ public abstract class EngineTest : IDisposable
         return Host.AndroidCalls.Any(c => c.Method == method && (args.Length == 0 || c.Args.SequenceEqual(args)));
     }
 
+    /// <summary>Forgets a MimeZa singleton, so the next Instance starts new.</summary>
+    protected static void Fresh<T>() where T : class, new()
+    {
+        typeof(MimeZa.Singleton<T>).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
     /// <summary>Puts the Android bridge behind SDKHandler, so the calls it makes are recorded.</summary>
     protected static void UseAndroid()
     {

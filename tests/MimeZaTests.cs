@@ -5,6 +5,7 @@ public class MimeZaTests : EngineTest
 {
     public MimeZaTests()
     {
+        Fresh<AdsManager>();
         StartGame();
         Debug.unityLogger.logEnabled = true;
     }

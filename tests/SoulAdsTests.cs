@@ -12,7 +12,7 @@ public class SoulAdsTests : EngineTest
 
     public SoulAdsTests()
     {
-        typeof(Singleton<SoulAdsManager>).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Fresh<SoulAdsManager>();
         editorSdk = backEnd.GetValue(SDKManager.Instance);
         Debug.unityLogger.logEnabled = true;
     }
@@ -111,7 +111,7 @@ public class SoulAdsTests : EngineTest
     {
         foreach (var json in new[] { null, "{}" })
         {
-            typeof(Singleton<SoulAdsManager>).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Fresh<SoulAdsManager>();
             UseAndroid(json);
             var ui = Panel();
             ui.gameObject.SetActive(true);
