@@ -11,7 +11,11 @@ public class Reporter : MonoBehaviour
     /// <summary>Frames counted against real time, refreshed every half second.</summary>
     private void Update()
     {
-        if (since < 0) since = Time.realtimeSinceStartup;
+        if (since < 0)
+        {
+            since = Time.realtimeSinceStartup;
+            return;
+        }
         frames++;
         float elapsed = Time.realtimeSinceStartup - since;
         if (elapsed >= 0.5f)
