@@ -106,11 +106,6 @@ namespace UnityEngine
         {
             return (T)Engine.Instantiate(original);
         }
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Instantiate(original);
-        }
     }
 
     public sealed class GameObject : Object
@@ -120,8 +115,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool active = true;
 
-        public string tag = "Untagged";
-
         public Transform transform { get; internal set; }
 
         public GameObject() : this("New Game Object")
@@ -130,14 +123,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool asset)
@@ -206,21 +191,11 @@ namespace UnityEngine
             return components.FirstOrDefault(c => type.IsInstanceOfType(c) && c != null);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return components.Where(c => c != null).OfType<T>().ToArray();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
             Engine.Collect(this, includeInactive, result);
             return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
         }
 
         public void SendMessage(string methodName, object value = null)
@@ -261,11 +236,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -276,19 +246,9 @@ namespace UnityEngine
             return gameObject.GetComponent(type);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
         }
 
         public void SendMessage(string methodName, object value = null)
@@ -315,11 +275,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -335,19 +290,9 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.RemoveAll(c => c.owner == this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.timers.Add(new Engine.Timer { owner = this, method = methodName, due = Time.time + time });
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -404,13 +349,6 @@ namespace UnityEngine
 
         public Vector3 position;
         public Vector3 eulerAngles;
-        public Vector3 localScale = Vector3.one;
-
-        public Vector3 localPosition
-        {
-            get { return parentTransform == null ? position : position - parentTransform.position; }
-            set { position = parentTransform == null ? value : parentTransform.position + value; }
-        }
 
         public Transform parent
         {
@@ -426,11 +364,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -606,7 +539,7 @@ namespace UnityEngine
         internal static void UseRectTransform(GameObject go)
         {
             var old = go.transform;
-            var rt = new RectTransform { position = old.position, eulerAngles = old.eulerAngles, localScale = old.localScale };
+            var rt = new RectTransform { position = old.position, eulerAngles = old.eulerAngles };
             rt.gameObject = go;
             rt.awoken = old.awoken;
             var parent = old.parent;
@@ -821,7 +754,6 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name);
             map[source] = go;
-            go.tag = source.tag;
             if (source.transform is RectTransform srt)
             {
                 UseRectTransform(go);
@@ -829,7 +761,6 @@ namespace UnityEngine
             }
             go.transform.position = source.transform.position;
             go.transform.eulerAngles = source.transform.eulerAngles;
-            go.transform.localScale = source.transform.localScale;
             map[source.transform] = go.transform;
             if (!source.activeSelf || parent == null)
             {

@@ -128,11 +128,6 @@ namespace UnityEngine
             Write(string.Format(format, args));
         }
 
-        public static void LogWarning(object message)
-        {
-            Write("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Write("Error: " + message);
@@ -149,11 +144,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-
-        public static int frameCount
-        {
-            get { return Engine.frameCount; }
-        }
     }
 
     public enum RuntimePlatform
@@ -342,11 +332,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
         public static void DeleteAll()
         {
             values.Clear();
@@ -492,7 +477,6 @@ namespace UnityEngine
         }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
-        public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);

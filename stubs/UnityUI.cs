@@ -20,11 +20,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (var l in listeners.ToArray()) l();
@@ -287,9 +282,6 @@ namespace UnityEngine
         }
 
         public bool isDone => request.isDone;
-        public string error => request.error;
-        public byte[] bytes => request.downloadHandler.data;
-        public float progress => request.downloadProgress;
 
         public Texture2D texture
         {

@@ -54,11 +54,6 @@ __cs_assembly = nil";
             return (LuaTable)Wrap(lua, lua.DoString("return {}")[0]);
         }
 
-        public LuaTable Global
-        {
-            get { return (LuaTable)Wrap(lua, lua.GetTable("_G")); }
-        }
-
         public void Dispose()
         {
             lua.Dispose();
