@@ -75,8 +75,19 @@ public abstract class EngineTest : IDisposable
         typeof(SDKHandler).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SDKHandler.Instance, new PlatformSDK());
     }
 
-    public virtual void Dispose()
+    private static readonly FieldInfo backEnd = typeof(MimeZa.SDKManager).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance);
+    private object editorBackEnd;
+
+    /// <summary>Puts another back-end behind SDKManager for this test (a phone build's choice).</summary>
+    protected void UseBackEnd(MimeZa.ISDK sdk)
     {
+        editorBackEnd ??= backEnd.GetValue(MimeZa.SDKManager.Instance);
+        backEnd.SetValue(MimeZa.SDKManager.Instance, sdk);
+    }
+
+    public void Dispose()
+    {
+        if (editorBackEnd != null) backEnd.SetValue(MimeZa.SDKManager.Instance, editorBackEnd);
         foreach (var f in typeof(SDKHandler).GetFields(BindingFlags.Public | BindingFlags.Static).Concat(typeof(PlatformNet).GetFields()))
         {
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);

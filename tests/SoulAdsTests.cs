@@ -1,4 +1,3 @@
-using System.Reflection;
 using MimeZa;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,20 +6,10 @@ using Object = UnityEngine.Object;
 
 public class SoulAdsTests : EngineTest
 {
-    private readonly FieldInfo backEnd = typeof(SDKManager).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance);
-    private readonly object editorSdk;
-
     public SoulAdsTests()
     {
         Fresh<SoulAdsManager>();
-        editorSdk = backEnd.GetValue(SDKManager.Instance);
         Debug.unityLogger.logEnabled = true;
-    }
-
-    public override void Dispose()
-    {
-        backEnd.SetValue(SDKManager.Instance, editorSdk);
-        base.Dispose();
     }
 
     /// <summary>The promotion panel as a scene holds it: inactive, its fields set.</summary>
@@ -45,7 +34,7 @@ public class SoulAdsTests : EngineTest
 
     private void UseAndroid(string adsJson)
     {
-        backEnd.SetValue(SDKManager.Instance, new AndroidSDK());
+        UseBackEnd(new AndroidSDK());
         Host.AndroidAnswers["isShowPushVideo"] = adsJson != null;
         Host.AndroidAnswers["getPushVideoADConfig"] = adsJson;
     }

@@ -1,24 +1,13 @@
-using System.Reflection;
 using MimeZa;
 using UnityEngine;
 
 public class WechatTests : EngineTest
 {
-    private readonly FieldInfo backEnd = typeof(SDKManager).GetField("sdk", BindingFlags.NonPublic | BindingFlags.Instance);
-    private readonly object editorSdk;
-
     public WechatTests()
     {
-        editorSdk = backEnd.GetValue(SDKManager.Instance);
-        backEnd.SetValue(SDKManager.Instance, new AndroidSDK());
+        UseBackEnd(new AndroidSDK());
         Host.AndroidAnswers["isShowWXApplet"] = true;
         StartGame();
-    }
-
-    public override void Dispose()
-    {
-        backEnd.SetValue(SDKManager.Instance, editorSdk);
-        base.Dispose();
     }
 
     [Fact]
