@@ -17,7 +17,7 @@ public class SettingTools
 
     public static void StartWatch()
     {
-        stopwatch.Start();
+        stopwatch.Restart();
     }
 
     public static double StopWatch()

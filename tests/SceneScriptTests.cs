@@ -160,8 +160,10 @@ public class SceneScriptTests : EngineTest
         SettingTools.SetGravity(0, -1, 2);
         Assert.Equal(2f, Physics.gravity.z);
         SettingTools.StartWatch();
-        Thread.Sleep(20);
-        Assert.True(SettingTools.StopWatch() >= 20);
+        Thread.Sleep(100);
+        Assert.True(SettingTools.StopWatch() >= 100);
+        SettingTools.StartWatch();
+        Assert.True(SettingTools.StopWatch() < 50);
 
         var dict = new MultiKeyDictionary<string, int, string>();
         Assert.False(dict.ContainsKey("a", 1));
