@@ -796,7 +796,10 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    var value = f.GetValue(from);
+                    // A dictionary or run-time listeners are not serialized: the copy keeps its own.
+                    if (value != null && !f.FieldType.IsValueType && !(value is string || value is Object || value is IList)) continue;
+                    f.SetValue(to, CopyValue(value, map));
                 }
             }
             if (from is Behaviour fb) ((Behaviour)to).enabled = fb.enabled;

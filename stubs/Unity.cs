@@ -381,7 +381,7 @@ namespace UnityEngine
         {
             string dir = Path.GetDirectoryName(full);
             if (!Directory.Exists(dir)) return null;
-            string file = Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault(f => !f.EndsWith(".meta"));
+            string file = Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault(f => type == typeof(GameObject) ? f.EndsWith(".prefab") : !f.EndsWith(".meta"));
             if (file == null) return null;
             if (type == typeof(GameObject) || file.EndsWith(".prefab"))
             {

@@ -47,6 +47,15 @@ public class UiTests : EngineTest
         var start = (Button)menu.UIComponents["Btn_Start"];
         start.onClick.Invoke();
         Assert.Equal(new[] { start.gameObject }, menu.Clicks);
+        // A second copy of the prefab holds its own components and listeners, and a closed one hears no click.
+        var twin = (MenuPanel)ui.NewPanel("Menu", null, null);
+        ((Button)twin.UIComponents["Btn_Start"]).onClick.Invoke();
+        Assert.Same(start, menu.UIComponents["Btn_Start"]);
+        Assert.Single(menu.Clicks);
+        twin.Close();
+        Frames(1);
+        start.onClick.Invoke();
+        Assert.Single(twin.Clicks);
 
         var child = menu.NewChildPanel("LuaMenu", null);
         Assert.IsType<LuaUiPanel>(child);
@@ -67,7 +76,9 @@ public class UiTests : EngineTest
         Assert.Null(menu.GetChildPanel("LuaMenu"));
         Assert.True(child == null);
 
+        File.WriteAllText(Path.Combine(Data, "Resources", "UI", "Empty.png"), "blank art");
         var other = menu.NewPanel("Empty", null);
+        Assert.DoesNotContain(Host.Logs, l => l.Contains("no component type"));
         Assert.Equal("Empty", other.name);
         Assert.Null(other.ParentPanel);
         Assert.Contains("Error: lua script no table callback....Empty", Host.Logs);
