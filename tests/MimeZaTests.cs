@@ -38,6 +38,10 @@ public class MimeZaTests : EngineTest
         Assert.Equal(new[] { "daily", "fail daily" }, seen);
         Assert.Equal(1, PlayerPrefs.GetInt("AdsManager.DayNum.daily"));
         Assert.False(ads.AdsReady("daily"));
+        Fresh<AdsManager>();
+        ads = AdsManager.Instance;
+        ads.AddAdsItem("daily", 0, 1);
+        Assert.False(ads.AdsReady("daily"));
         ads.ShowAds("daily", seen.Add);
         Assert.Equal(2, seen.Count);
 

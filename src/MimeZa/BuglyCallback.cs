@@ -157,7 +157,8 @@ namespace MimeZa
 
         void SetCoolTime(string name)
         {
-            if (adsItems[name].CoolTime > 0)
+            // A daily limit needs the stamp too: InitDayNum reads the day of the last show from it.
+            if (adsItems[name].CoolTime > 0 || adsItems[name].EveryDayShowNum > 0)
             {
                 // Stores the time the ad becomes available again: shown at 1000 with CoolTime 60
                 // stores 1060, ready once CurrentTime passes 1060.
