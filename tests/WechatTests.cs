@@ -48,4 +48,22 @@ public class WechatTests : EngineTest
         wechat.gameObject.SendMessage("GoWechatApp", null);
         Assert.False(Called("jumpwxApplet"));
     }
+
+    class Counted : MonoSingleton<Counted>
+    {
+        public static int Inits;
+        protected override void Init() => Inits++;
+    }
+
+    [Fact]
+    public void ASecondSingletonIsDroppedBeforeItsSetup()
+    {
+        Counted.Inits = 0;
+        var first = Counted.Instance;
+        new GameObject("again").AddComponent<Counted>();
+        Frames(1);
+        Assert.Equal(1, Counted.Inits);
+        Assert.Same(first, Counted.Instance);
+        Assert.Null(GameObject.Find("again"));
+    }
 }

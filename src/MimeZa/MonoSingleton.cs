@@ -43,8 +43,8 @@ namespace MimeZa
 
         protected virtual void Awake()
         {
-            // A duplicate removes its whole GameObject. Destroy cannot be used outside play mode,
-            // so DestroyImmediate is used there.
+            // A duplicate removes its whole GameObject and skips the setup below. Destroy cannot
+            // be used outside play mode, so DestroyImmediate is used there.
             if (_instance != null && _instance.gameObject != gameObject)
             {
                 if (Application.isPlaying)
@@ -55,6 +55,7 @@ namespace MimeZa
                 {
                     DestroyImmediate(gameObject);
                 }
+                return;
             }
             else if (_instance == null)
             {
