@@ -78,8 +78,8 @@ namespace MimeZa
             int height = (int)source.texture.height;
             if (!renderTexture.IsCreated())
             {
-                // Width and height can only be changed while the texture is not created, so the
-                // size of the first video is kept for later ones.
+                // Width and height can only be changed while the texture is not created; Show
+                // releases it before each video, so each one gets its own size.
                 renderTexture.width = width;
                 renderTexture.height = height;
             }
@@ -87,7 +87,6 @@ namespace MimeZa
             videoPlayer.targetTexture = renderTexture;
             rawImage.texture = renderTexture;
             rawImage.enabled = true;
-            ReleaseTexture();
             videoPlayer.Play();
             AdsObj.SetActive(true);
         }
