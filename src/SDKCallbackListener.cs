@@ -15,6 +15,7 @@ public class SDKCallbackListener : AndroidJavaProxy
         // Reads the message's Buffer field and converts the Java byte array into a managed copy.
         AndroidJavaObject aBuff = data.Get<AndroidJavaObject>("Buffer");
         var m_bytes = AndroidJNIHelper.ConvertFromJNIArray<byte[]>(aBuff.GetRawObject());
+        aBuff.Dispose();
         // Concatenating the array logs only its type name, not its contents.
         Debug.Log("OnReceiveNetMsg: " + new TimeSpan(DateTime.Now.Ticks).TotalMilliseconds + "," + m_bytes);
         SReadPacket packet = new SReadPacket(m_bytes);

@@ -368,6 +368,7 @@ public class SDKHandler : MonoBehaviour
         {
             callback((((DownloadHandlerTexture)www.downloadHandler).texture));
         }
+        www.Dispose();
     }
 
     public Material GetHeadMaterial()

@@ -67,6 +67,11 @@ namespace UnityEngine
         {
             return GCHandle.ToIntPtr(GCHandle.Alloc(wrapped ?? this));
         }
+
+        /// <summary>Nothing to release: no Java reference stands behind this object.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

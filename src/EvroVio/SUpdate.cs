@@ -49,10 +49,12 @@ namespace EvroVio
             if (www.isNetworkError || www.isHttpError)
             {
                 Log.Error("update check failed: " + www.error);
+                www.Dispose();
                 callback(false);
                 yield break;
             }
             Version = www.downloadHandler.text.Trim();
+            www.Dispose();
             string local = File.Exists(LocalVersionPath) ? File.ReadAllText(LocalVersionPath).Trim() : string.Empty;
             callback(Version != local);
         }
@@ -80,10 +82,12 @@ namespace EvroVio
             if (www.isNetworkError || www.isHttpError)
             {
                 Log.Error("update download failed: " + www.error);
+                www.Dispose();
                 yield break;
             }
             package = www.downloadHandler.data;
             Measure(www, start);
+            www.Dispose();
             MaxDownSize = CurDownSize;
             Progress = 1f;
             IsDownLoadFinished = true;

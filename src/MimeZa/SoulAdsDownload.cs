@@ -110,6 +110,7 @@ namespace MimeZa
                     }
                 }
             }
+            www.Dispose();
             isDownloading = false;
         }
     }

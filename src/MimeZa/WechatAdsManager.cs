@@ -63,6 +63,7 @@ public class WechatAdsManager : MonoSingleton<WechatAdsManager>
             // Only icons that downloaded are stored, so an app whose icon failed is never offered.
             imageDict[data.app_id] = ((DownloadHandlerTexture)www.downloadHandler).texture;
         }
+        www.Dispose();
     }
 
     WechatDataList GetDataList(string key)
