@@ -175,7 +175,7 @@ public class IOSSDK : ISDK
 
     public void SendNetMsg(byte[] msg)
     {        
-        Elravex_SendNetMsg((byte[])msg, msg.Length);
+        Elravex_SendNetMsg(msg, msg.Length);
     }
 
     public void ShowUserInfo(string id)

@@ -5,7 +5,7 @@ public class MeshTest : MonoBehaviour {
     [ContextMenu("Copy")]
     void CopySelf()
     {
-        GameObject copy = Instantiate(gameObject) as GameObject;
+        GameObject copy = Instantiate(gameObject);
 
         copy.transform.position = transform.position + Vector3.left;
 

@@ -52,7 +52,7 @@ public class Move : MonoBehaviour {
     {
         // Yaw stays within ±11.25 degrees, e.g. θ = 0 gives atan(1) = π/4, which is 45 × 0.25 =
         // 11.25.
-        return forward ? Mathf.Atan((Mathf.Cos(θ))) * 180f * 0.25f / Mathf.PI : Mathf.Atan((Mathf.Sin(θ))) * 180f * 0.25f / Mathf.PI;
+        return forward ? Mathf.Atan(Mathf.Cos(θ)) * 180f * 0.25f / Mathf.PI : Mathf.Atan(Mathf.Sin(θ)) * 180f * 0.25f / Mathf.PI;
     }
 
     private void OnGUI()

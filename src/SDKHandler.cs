@@ -366,7 +366,7 @@ public class SDKHandler : MonoBehaviour
         }
         else
         {
-            callback((((DownloadHandlerTexture)www.downloadHandler).texture));
+            callback(((DownloadHandlerTexture)www.downloadHandler).texture);
         }
         www.Dispose();
     }

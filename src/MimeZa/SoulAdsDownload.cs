@@ -81,7 +81,7 @@ namespace MimeZa
             UnityWebRequest www = UnityWebRequest.Get(item.DownloadUrl);
             yield return www.SendWebRequest();
           
-            if (www.isDone && !www.isNetworkError && !(www.isHttpError))
+            if (www.isDone && !www.isNetworkError && !www.isHttpError)
             {
                 string gName = SoulAdsManager.Instance.GetNameFromUrl(item.DownloadUrl);
                 System.IO.File.WriteAllBytes(SoulAdsManager.Instance.GetVideoPath(gName), www.downloadHandler.data);

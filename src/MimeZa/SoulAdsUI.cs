@@ -74,8 +74,8 @@ namespace MimeZa
         void OnVideoComplete(VideoPlayer source)
         {
             // Runs once the video is prepared, so the texture size is known here.
-            int width = (int)source.texture.width;
-            int height = (int)source.texture.height;
+            int width = source.texture.width;
+            int height = source.texture.height;
             if (!renderTexture.IsCreated())
             {
                 // Width and height can only be changed while the texture is not created; Show
