@@ -373,8 +373,7 @@ public class SDKHandler : MonoBehaviour
 
     public Material GetHeadMaterial()
     {
-        Material material = Resources.Load<Material>("Material/HeadMaterial");
-        return material;
+        return Resources.Load<Material>("Material/HeadMaterial");
     }
 
     public void NetState(string state)
@@ -650,8 +649,7 @@ public class SDKHandler : MonoBehaviour
 
     public void onShareResult(string state)// 分享状态回调
     {
-        string result = state;
-        if (result == "ok")
+        if (state == "ok")
         {
             ShareManager.Instance.ShareResult(true);
         }

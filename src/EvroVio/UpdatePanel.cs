@@ -59,7 +59,7 @@ namespace EvroVio
                 Log.Info("检测到版本需要更新...");
 
                 ((Text) UIComponents["Lab_DownLoad"]).text =
-                    $"本次下载0MB/{SUpdate.MaxDownSize / 1000f}MB，速度{"100KB/s"}({SUpdate.Version})";
+                    $"本次下载0MB/{SUpdate.MaxDownSize / 1000f}MB，速度100KB/s({SUpdate.Version})";
                 SUpdate.DownLoad(StartDownLoad);
             });
         }

@@ -151,8 +151,7 @@ namespace MimeZa
             {
                 return result;
             }
-            result = 0;
-            return result;
+            return 0;
         }
 
         void SetCoolTime(string name)

@@ -15,8 +15,7 @@ namespace MimeZa
             // local.
             DateTime dt = new DateTime(1970, 01, 01);
             dt = TimeZone.CurrentTimeZone.ToLocalTime(dt);
-            DateTime d2 = dt.AddSeconds(unixTimeStamp);
-            return d2;
+            return dt.AddSeconds(unixTimeStamp);
         }
 
         public static long DateTime2Unix(DateTime dt)
@@ -24,8 +23,7 @@ namespace MimeZa
             DateTime d1 = new DateTime(1970,1,1);
             d1 = TimeZone.CurrentTimeZone.ToLocalTime(d1);
             // Expects a local DateTime. The cast drops fractions, so 1.9 seconds gives 1.
-            long timeStamp = (long)(dt - d1).TotalSeconds;
-            return timeStamp;
+            return (long)(dt - d1).TotalSeconds;
         }
 
         public static long CurrentTime

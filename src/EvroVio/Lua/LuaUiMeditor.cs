@@ -64,8 +64,7 @@ namespace EvroVio.Lua
         public void RegisterToLuaTable(string lueFileName,LuaTable panel)
         {
             LuaScriptName = lueFileName;
-            object[] script = null;
-            script = UnitySingleton<LuaManager>.Instance.DoString(lueFileName);
+            object[] script = UnitySingleton<LuaManager>.Instance.DoString(lueFileName);
             // Only the first return value counts; when it is not a table the mediator keeps
             // running with no script hooks.
             LuaScript = script[0] as LuaTable;

@@ -142,8 +142,7 @@ namespace EvroVio.Lua
         public void RegisterToLuaTable(string lueFileName)
         {
             LuaScriptName = lueFileName;
-            object[] script = null;
-            script = UnitySingleton<LuaManager>.Instance.DoString(lueFileName);
+            object[] script = UnitySingleton<LuaManager>.Instance.DoString(lueFileName);
             LuaScript = script[0] as LuaTable;
             if (LuaScript == null)
             {
