@@ -11,8 +11,7 @@ public class GameStart : MonoBehaviour
         Debug.Log("gamestart awake");
         Application.targetFrameRate = 60;
         Application.runInBackground = true;
-        // -1 equals SleepTimeout.NeverSleep, keeping the screen on.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Added before GameInit, which reaches it through SDKHandler.Instance.
         gameObject.AddComponent<SDKHandler>();
         DontDestroyOnLoad(gameObject);
