@@ -51,12 +51,12 @@ public class SingleInfo
 
     public override string ToString()
     {
-        string m_skins = string.Empty;
+        string m_curSkins = string.Empty;
         foreach (var s_skin in this.cur_skins)
         {
             // Each id is prefixed with a comma, so the result starts with one, e.g. [3,5] gives
             // ",3,5".
-            m_skins = m_skins + "," + s_skin.ToString();
+            m_curSkins = m_curSkins + "," + s_skin.ToString();
         }
 
         string m_maps = string.Empty;
@@ -65,14 +65,13 @@ public class SingleInfo
             m_maps += item.ToString();
         }
 
-        // Despite its name this collects the skins list, not cur_skins.
-        string curskins = string.Empty;
+        string m_skins = string.Empty;
         foreach (var item in this.skins)
         {
-            curskins += item.ToString();
+            m_skins += item.ToString();
         }
 
         return string.Format("player_level:{0}, exp:{1}, h_score:{2}, gold:{3}, level:{4}, cur_skins:{5}, maps:{6}, skins:{7}"
-                            , this.player_level, this.exp, this.high_score, this.gold, this.level, m_skins, m_maps, curskins);
+                            , this.player_level, this.exp, this.high_score, this.gold, this.level, m_curSkins, m_maps, m_skins);
     }
 }
