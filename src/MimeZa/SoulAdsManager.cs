@@ -30,7 +30,7 @@ namespace MimeZa
     public class SoulAdsManager : Singleton<SoulAdsManager>
     {
         private bool isCanShowAds;
-        private List<AdsInfo> IsReadyAds = new List<AdsInfo>();
+        private List<AdsInfo> readyAds = new List<AdsInfo>();
         private bool isGetInfo;
         private SoulAdsList adsList;
         private SoulAdsUI adsUI;
@@ -110,11 +110,11 @@ namespace MimeZa
         {
             // Walks backwards so removal does not skip the next entry; every entry with this id
             // leaves the pool for the session.
-            for (int i = IsReadyAds.Count - 1; i >= 0; i--)
+            for (int i = readyAds.Count - 1; i >= 0; i--)
             {
-                if (IsReadyAds[i].ID == id)
+                if (readyAds[i].ID == id)
                 {
-                    IsReadyAds.Remove(IsReadyAds[i]);
+                    readyAds.Remove(readyAds[i]);
                 }
             }
         }
@@ -124,10 +124,10 @@ namespace MimeZa
             // Does nothing while the panel is active or already playing, so a finished download
             // never replaces a running video.
             if (adsUI == null || adsUI.gameObject.activeInHierarchy || adsUI.IsPlaying) return;
-            if (IsReadyAds.Count == 0) return;
+            if (readyAds.Count == 0) return;
 
             int weight = 0;
-            foreach (var ad in IsReadyAds)
+            foreach (var ad in readyAds)
             {
                 weight += ad.Priority;
             }
@@ -138,7 +138,7 @@ namespace MimeZa
 
             int check = 0;
             Debug.Log("random " + ran + "," + weight);
-            foreach (var ad in IsReadyAds)
+            foreach (var ad in readyAds)
             {
                 check += ad.Priority;
                 if (ran < check)
@@ -162,7 +162,7 @@ namespace MimeZa
                 int.TryParse(item.weight,out weight);
                 if (System.IO.File.Exists(GetVideoPath(n)))
                 {
-                    IsReadyAds.Add(new AdsInfo(item.game_name, GetVideoPath(n),item.id, weight));
+                    readyAds.Add(new AdsInfo(item.game_name, GetVideoPath(n),item.id, weight));
                 }
                 else
                 {
@@ -203,7 +203,7 @@ namespace MimeZa
 
                 // The callback fires on the download component's schedule, so the pool can grow
                 // while a video is already showing.
-                IsReadyAds.Add(new AdsInfo(item.Name, GetVideoPath(n),item.ID, item.Priotity));
+                readyAds.Add(new AdsInfo(item.Name, GetVideoPath(n),item.ID, item.Priotity));
                 
                 ShowAds();
             }
