@@ -628,8 +628,9 @@ public class SDKHandler : MonoBehaviour
     public void IOSAdsDone(string info)
     {
         var infos = info.Split('|');
-        AdsManager.Instance.AdsCallback(infos[0], infos.Length == 2 && infos[1] == "1", string.Empty);
-        if(infos.Length == 2 && infos[1] == "1")
+        bool suc = infos.Length == 2 && infos[1] == "1";
+        AdsManager.Instance.AdsCallback(infos[0], suc, string.Empty);
+        if(suc)
         {
             if(AdsPlaySucCallback != null)
             {
